@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Text;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace PelriRia.FixBrokenLinks
 {
@@ -51,7 +52,8 @@ namespace PelriRia.FixBrokenLinks
                     {
                         if (ea != null)
                         {
-                            Marshal.ReleaseComObject(ea);
+                            if (Marshal.IsComObject(ea))
+                                Marshal.ReleaseComObject(ea);
                             GC.GetTotalMemory(true);
 
                             ea = null;

@@ -83,7 +83,10 @@ namespace PelriRia.FixBrokenLinksAddin
         /// Disconnects the application
         /// </summary>
         public static void Disconnect()
-        { }
+        {
+            appExcel = null;
+            connected = false;
+        }
 
         /// <summary>
         /// Gets whether the application is connected
@@ -163,8 +166,7 @@ namespace PelriRia.FixBrokenLinksAddin
             {
                 try
                 {
-                    Type typExcelApp = Type.GetTypeFromProgID(excelProgID);
-                    app = (Excel.Application)Activator.CreateInstance(typExcelApp);
+                    app = new Excel.Application();
                 }
                 catch (System.Exception ex)
                 {

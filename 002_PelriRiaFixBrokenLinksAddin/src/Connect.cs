@@ -277,14 +277,14 @@ namespace PelriRia.FixBrokenLinksAddin
             }
             else
             {
-                if (license.LicenseType == LicenseType.TRIAL)
+                if (license.LicenseType == LicenseType.Trial)
                 {
                     if (license.ActivityDays < 0 || license.ActivityDays > MlLicenseManager.TrialPeriod)
                     {
                         EndWizard dlg = new EndWizard();
                         dlg.ShowDialog();
                         license = MlLicenseManager.LoadLicense();
-                        if (license.LicenseType == LicenseType.TRIAL)
+                        if (license.LicenseType == LicenseType.Trial)
                         {
                             license = null;
                         }
@@ -293,7 +293,7 @@ namespace PelriRia.FixBrokenLinksAddin
             }
             if (license != null)
             {
-                this.hasRegistration = (license.LicenseType == LicenseType.PAID);
+                this.hasRegistration = (license.LicenseType == LicenseType.Release);
                 return true;
             }
             return false;
@@ -401,7 +401,7 @@ namespace PelriRia.FixBrokenLinksAddin
         public bool GetRegistrationVisible(Office.IRibbonControl control)
         {
             MlLicense license = MlLicenseManager.LoadLicense();
-            if (license != null && license.LicenseType == LicenseType.PAID)
+            if (license != null && license.LicenseType == LicenseType.Release)
             {
                 return false;
             }

@@ -20,20 +20,6 @@ using PelriRia.Windows.Forms;
 namespace PelriRia.FixBrokenLinksAddin
 {
     /// <summary>
-    /// Action picked on page 1. It selects the page that follows the file list and whether files
-    /// are opened for writing.
-    /// </summary>
-    public enum UserAction { ActionCreateRepor, ActionMarkLinkedFiles, ActionRepairLinks, ActionCopyMoveFiles }
-    /// <summary>
-    /// Which side of each link is copied: the chosen workbooks, their linked files, or both.
-    /// </summary>
-    public enum CopyOption1 { CopyOnlyParent, CopyOnlyChild, CopyParentAndChild };
-    /// <summary>
-    /// What happens when the copy's target name already exists in the destination folder.
-    /// </summary>
-    public enum CopyOption2 { AlwaysOverwriteExistingFiles, AutomaticRenameExistingFiles, PromptUser };
-
-    /// <summary>
     /// Wizard that builds a table of chosen workbooks and their links, then reports, stamps,
     /// repairs or copies them. Every Excel call is bracketed by UsingCulture Start and End, with
     /// End also called on the error path.
@@ -1627,7 +1613,7 @@ namespace PelriRia.FixBrokenLinksAddin
                     {
                         if (source.IsOLELink)
                         {
-                            workbook.ChangeLink(source.OldLinkSource, link, Excel.XlLinkType.xlLinkTypeOLE);
+                            workbook.ChangeLink(source.OldLinkSource, link, Excel.XlLinkType.xlLinkTypeOLELinks);
                         }
                         else
                         {

@@ -37,9 +37,10 @@ namespace PelriRia.FixBrokenLinksAddin
 			tabControl.TabPages.Remove(this.pictPage);
 			tabControl.TabPages.Insert(tabControl.TabPages.Count - 1, this.pictPage);
 
-            // Only versions starting with "12." get the ribbon picture and text; every other
-            // version gets the menu instructions.
-            if (!AddinManager.ExcelVersion.StartsWith("12."))
+            // Versions from 12 (Excel 2007) up get the ribbon picture and text; earlier or
+            // unknown versions get the menu instructions.
+            int majorVer;
+            if (!int.TryParse(AddinManager.ExcelVersion.Split('.')[0], out majorVer) || majorVer < 12)
             {
                 pictureBox1.Image = Resources.excel;
 				label8.Text = Resources.TrialInst2003;

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace PelriRia.FixBrokenLinksAddin
+{
+    internal class ExcelFilesList : List<ExcelFile>
+    {
+    }
+}
