@@ -340,8 +340,8 @@ namespace PelriRia.FixBrokenLinksAddin
         /// <summary>
         /// Stamping pass over every table entry, roots and linked files alike. Missing files are
         /// marked broken and skipped. With the clear option, each existing file loses all its
-        /// custom properties instead. Otherwise each file gets a BLFID, and each parent gets a
-        /// BLFSRCID record for every existing linked file stamped in this pass.
+        /// custom properties instead. Otherwise each file gets a BLFID, unless it has one already, and
+        /// each parent gets a BLFSRCID record for every existing linked file with an ID.
         /// </summary>
         private void wizardPage4_ShowFromNext(object sender, EventArgs e)
         {
@@ -446,6 +446,11 @@ namespace PelriRia.FixBrokenLinksAddin
                                     es.Patched = true;
                                     es.LinkID = id;
                                 }
+                                else
+                                {
+                                    es.Patched = true;
+                                    es.LinkID = id;
+                                }
                                 // Saving on close here applies to the linked file;
                                 // SetLinkIDWorkbook has already saved the new ID.
                                 CloseWorkbook(ref workbook, true);
@@ -484,6 +489,11 @@ namespace PelriRia.FixBrokenLinksAddin
                                 if (id.Length == 0)
                                 {
                                     id = SetLinkIDWorkbook(workbook);
+                                    ep.Patched = true;
+                                    ep.LinkID = id;
+                                }
+                                else
+                                {
                                     ep.Patched = true;
                                     ep.LinkID = id;
                                 }
@@ -2379,8 +2389,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 // Each root takes a header row, then one row per non-skipped link or a "no links"
                 // row, then a blank row. Example: a root at row 7 with two links uses rows 7 to 9,
                 // and the next root starts at row 11. A skipped root uses its header and a reason
-                // row, then leaves one blank. Each non-root entry still advances the counter by
-                // one, so the blank gaps depend on table order.
+                // row, then leaves one blank. Linked-file entries of the table take no rows.
                 int iAddRowsCount = 7;
                 IDictionaryEnumerator enumerator = htExcelFiles.GetEnumerator();
                 while (enumerator.MoveNext())
@@ -2390,7 +2399,6 @@ namespace PelriRia.FixBrokenLinksAddin
                     CLinkSource source = (CLinkSource)enumerator.Value;
                     if (!source.Root)
                     {
-                        iAddRowsCount++;
                         continue;
                     }
 
@@ -3217,13 +3225,14 @@ namespace PelriRia.FixBrokenLinksAddin
             if (lvSelectedFolders1.SelectedItems.Count != 0)
             {
                 int iRow = 0;
-                foreach (ListViewItem item in lvSelectedFolders1.SelectedItems)
+                foreach (ListViewItem item in new ArrayList(lvSelectedFolders1.SelectedItems))
                 {
                     iRow = item.Index;
                     TreeNodePath node = item.Tag as TreeNodePath;
                     if(node != null)
                     {
                         node.Checked = false;
+                        RemoveFolderFromList(node);
                     }
                 }
 
@@ -3232,7 +3241,7 @@ namespace PelriRia.FixBrokenLinksAddin
 
                 if (lvSelectedFolders1.Items.Count != 0)
                 {
-                    lvSelectedFolders1.Items[iRow].Selected = true;
+                    lvSelectedFolders1.Items[Math.Min(iRow, lvSelectedFolders1.Items.Count - 1)].Selected = true;
                 }
                 lvSelectedFolders1.Refresh();
             }
