@@ -190,7 +190,7 @@ namespace Microsoft.Office.Core
             }
         }
 
-        public DocumentProperty Add(string Name, bool LinkToContent, object Type, object Value, object LinkSource)
+        public DocumentProperty Add(string Name, bool LinkToContent, object Type, object Value = null, object LinkSource = null)
         {
             foreach (DocumentProperty p in items)
                 if (string.Equals(p.Name, Name, StringComparison.OrdinalIgnoreCase))
