@@ -94,6 +94,35 @@ namespace FixBrokenLinks.Tests
         }
 
         [Fact]
+        public void RegistrationRefusesAnyKeyAndAboutShowsTheTrial()
+        {
+            Ui.Run(() =>
+            {
+                Ui.StartProgram();
+                string result = null, state = null;
+                Ui.Dialogs.Handler = f =>
+                {
+                    FormRegistration registration = f as FormRegistration;
+                    if (registration != null)
+                    {
+                        registration.Controls.OfType<TextBox>().Last().Text = "AAAA-BBBB-CCCC-DDDD";
+                        registration.Register();
+                        result = registration.Result;
+                    }
+                    else
+                        state = ((PelriRia.Dialogs.About)f).LicenseState;
+                    f.Close();
+                    return true;
+                };
+                AddinManager.Register();
+                AddinManager.About();
+                Assert.Contains("refused", result);
+                Assert.False(AddinManager.Registered);
+                Assert.Equal("Trial: 20 days left", state);
+            });
+        }
+
+        [Fact]
         public void TrialWizardGivesRibbonTextFromExcel2007On()
         {
             Ui.Run(() =>

@@ -266,7 +266,9 @@ namespace FixBrokenLinks.Tests
         public static string[] LinksOf(string path, Excel.XlLink kind = Excel.XlLink.xlExcelLinks)
         {
             string[] links = (string[])Open(path).LinkSources(kind);
-            return links == null ? new string[0] : links.Select(Norm).OrderBy(s => s).ToArray();
+            if (links == null)
+                return new string[0];
+            return links.Select(s => kind == Excel.XlLink.xlExcelLinks ? Norm(s) : s).OrderBy(s => s).ToArray();
         }
 
         /// <summary>A path as this file system spells it; the code joins folders with '\'.</summary>

@@ -43,7 +43,7 @@ namespace FixBrokenLinks.Tests
                 string dir = Books.Folder("report");
                 string child = Books.Make(Path.Combine(dir, "Child.xlsx"));
                 string missing = Path.Combine(dir, "Missing.xlsx");
-                string parent = Books.Make(Path.Combine(dir, "Parent.xlsx"), new[] { child, missing });
+                string parent = Books.Make(Path.Combine(dir, "Parent.xlsx"), new[] { child }, new[] { missing });
                 using (MainWizard w = new MainWizard())
                 {
                     w.Begin("rdBtnCreateLinksReport", parent);
@@ -107,7 +107,7 @@ namespace FixBrokenLinks.Tests
                 Ui.StartProgram();
                 string dir = Books.Folder("repair"), moved = Books.Folder("moved"), other = Books.Folder("other");
                 string a = Books.Make(Path.Combine(dir, "A.xlsx"));
-                string parent = Books.Make(Path.Combine(dir, "Parent.xlsx"), new[] { a, Path.Combine(dir, "B.xlsx") });
+                string parent = Books.Make(Path.Combine(dir, "Parent.xlsx"), new[] { a }, new[] { Path.Combine(dir, "B.xlsx") });
                 using (MainWizard w = new MainWizard())
                 {
                     w.Begin("rdBtnMarkLinkFiles", parent);
@@ -139,7 +139,8 @@ namespace FixBrokenLinks.Tests
 
                     w.Wizard.Next();
                     Assert.Equal("wizardPage6_1", w.Page);
-                    Assert.Equal(new[] { Path.Combine(moved, "B.xlsx"), renamed }, Books.LinksOf(parent));
+                    Assert.Equal(new[] { renamed }, Books.LinksOf(parent));
+                    Assert.Equal(new[] { "Excel.Sheet.12|" + Path.Combine(moved, "B.xlsx") + "!Sheet1" }, Books.LinksOf(parent, Excel.XlLink.xlOLELinks));
                 }
             });
         }
@@ -154,6 +155,8 @@ namespace FixBrokenLinks.Tests
                 string child = Books.Make(Path.Combine(src, "Child.xlsx"));
                 string parent = Books.Make(Path.Combine(src, "Parent.xlsx"), new[] { child });
                 string d1 = Books.Folder("dest"), d2 = Books.Folder("clash"), d3 = Books.Folder("move");
+                string shortcut = Path.Combine(src, "..", "shortcut");
+                System.Diagnostics.Process.Start("ln", "-s " + d1 + " " + shortcut).WaitForExit();
                 Books.Make(Path.Combine(d2, "Child.xlsx"));
                 using (MainWizard w = new MainWizard())
                 {
@@ -168,7 +171,7 @@ namespace FixBrokenLinks.Tests
                         w.Wizard.Next();
                     };
 
-                    copyTo(d1);
+                    copyTo(Books.Norm(shortcut));
                     Assert.Equal(new[] { Path.Combine(d1, "Child.xlsx") }, Books.LinksOf(Path.Combine(d1, "Parent.xlsx")));
 
                     w.Get<RadioButton>("rdBtnAutomaticRenameFiles").Checked = true;
