@@ -18,10 +18,10 @@ using Core = Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public enum XlLink { xlExcelLinks = 1, xlOLELinks = 2, xlPublishers = 5, xlSubscribers = 6 }
+    public enum XlLink { xlExcelLinks = 1, xlOLELinks = 2 }
     public enum XlLinkType { xlLinkTypeExcelLinks = 1, xlLinkTypeOLELinks = 2 }
     public enum XlFileFormat { xlWorkbookNormal = -4143, xlTextWindows = 20, xlHtml = 44, xlOpenXMLWorkbook = 51 }
-    public enum XlSaveAsAccessMode { xlNoChange = 1, xlShared = 2, xlExclusive = 3 }
+    public enum XlSaveAsAccessMode { xlNoChange = 1 }
 
     [ComImport, Guid("000208D5-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass))]
     public interface Application
@@ -106,7 +106,7 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    public class Workbooks : IEnumerable<Workbook>
+    public class Workbooks
     {
         private readonly List<Workbook> open = new List<Workbook>();
         private readonly Application application;
@@ -150,9 +150,6 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         internal void Remove(Workbook wb) { open.Remove(wb); }
-
-        public IEnumerator<Workbook> GetEnumerator() { return open.GetEnumerator(); }
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return open.GetEnumerator(); }
     }
 
     public class Workbook
