@@ -55,7 +55,7 @@ namespace PelriRia.Licensing
         }
 
         public LicenseType LicenseType { get; private set; }
-        public DateTime Started { get; private set; }
+        private DateTime Started { get; set; }
 
         /// <summary>Whole days since the trial began; negative when the clock was set back.</summary>
         public int ActivityDays

@@ -173,11 +173,6 @@ namespace PelriRia.TrialWizards
                 tabControl.SelectedIndex++;
         }
 
-        public void SelectLanguage(string language)
-        {
-            (language == "ru-RU" ? rbRussian : rbEnglish).Checked = true;
-        }
-
         /// <summary>Starts the trial and closes with OK.</summary>
         public void Finish()
         {
