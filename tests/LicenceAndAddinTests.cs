@@ -69,7 +69,7 @@ namespace FixBrokenLinks.Tests
                 PelriRia.Tools.MLProductSettings stored = new PelriRia.Tools.MLProductSettings();
                 stored.Load();
                 Assert.Equal("ru-RU", stored.Language);
-                Assert.Contains(Ui.Dialogs.Messages, m => m.Contains(Resources.LanguageChange));
+                Assert.Contains(Ui.Dialogs.Messages, m => m.Contains("«Русский»"));
                 Assert.Equal("Далее", Resources.ResourceManager.GetString("ButtonNextText", new CultureInfo(stored.Language)));
                 AddinManager.Language = "en-US";
             });

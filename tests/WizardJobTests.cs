@@ -49,7 +49,7 @@ namespace FixBrokenLinks.Tests
                     w.Begin("rdBtnCreateLinksReport", parent);
                     Assert.Equal("wizardPage3", w.Page);
                     ListView report = w.Get<ListView>("lvExcelLinkedFiles");
-                    Assert.Equal(new[] { "Child.xlsx " + Resources.OK, "Missing.xlsx " + Resources.SourceNotFound },
+                    Assert.Equal(new[] { "Child.xlsx " + Resources.OK, "Missing.xlsx " + string.Format(Resources.SourceNotFound, "Missing.xlsx") },
                         report.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[3].Text).OrderBy(s => s));
 
                     w.Get<CheckBox>("checkBoxShowOnlyBroken").Checked = true;
@@ -60,8 +60,8 @@ namespace FixBrokenLinks.Tests
                     string[] lines = File.ReadAllLines(saved);
                     Assert.Equal("Fix Broken Links for Excel", lines[0]);
                     Assert.Equal(parent, lines[6]);
-                    Assert.Equal(new[] { Resources.OK + "\t" + child, Resources.SourceNotFound + "\t" + missing }, lines.Skip(7).Take(2).OrderBy(s => s));
-                    Assert.Contains(Ui.Dialogs.Messages, m => m.Contains(Resources.ReportSavedMsg));
+                    Assert.Equal(new[] { Resources.OK + "\t" + child, string.Format(Resources.SourceNotFound, "Missing.xlsx") + "\t" + missing }, lines.Skip(7).Take(2).OrderBy(s => s));
+                    Assert.Contains(Ui.Dialogs.Messages, m => m.Contains(string.Format(Resources.ReportSavedMsg, dir, "report.txt")));
                 }
             });
         }

@@ -364,7 +364,7 @@ namespace PelriRia.FixBrokenLinksAddin
         {
             Language = language;
 
-            MessageBox.Show(Resources.LanguageChange,
+            MessageBox.Show(Resources.ResourceManager.GetString("LanguageChange", new CultureInfo(language)),
                 Resources.Title, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 

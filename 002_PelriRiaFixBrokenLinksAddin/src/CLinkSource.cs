@@ -318,11 +318,11 @@ namespace PelriRia.FixBrokenLinksAddin
             {
                 if (skipped)
                 {
-                    return Properties.Resources.FileSkipped;
+                    return string.Format(Properties.Resources.FileSkipped, Filename);
                 }
                 if (!Exist)
                 {
-                    return Properties.Resources.SourceNotFound;
+                    return string.Format(Properties.Resources.SourceNotFound, Filename);
                 }
                 return Properties.Resources.OK;
             }

@@ -2492,7 +2492,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 CloseWorkbook(ref wb, true);
 
                 uc.End();
-                MessageBox.Show(this, Properties.Resources.ReportSavedMsg, Properties.Resources.Title, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(this, string.Format(Properties.Resources.ReportSavedMsg, Path.GetDirectoryName(Filename), Path.GetFileName(Filename)), Properties.Resources.Title, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception Ex)
             {
@@ -3479,15 +3479,15 @@ namespace PelriRia.FixBrokenLinksAddin
                                         break;
                                     case UserAction.ActionMarkLinkedFiles:
                                         source.Skipped = true;
-                                        source.SkippedReason = Properties.Resources.FileAlreadyOpened;
+                                        source.SkippedReason = string.Format(Properties.Resources.FileAlreadyOpened, filename);
                                         break;
                                     case UserAction.ActionRepairLinks:
                                         source.Skipped = true;
-                                        source.SkippedReason = Properties.Resources.FileAlreadyOpened;
+                                        source.SkippedReason = string.Format(Properties.Resources.FileAlreadyOpened, filename);
                                         break;
                                     case UserAction.ActionCopyMoveFiles:
                                         source.Skipped = true;
-                                        source.SkippedReason = Properties.Resources.FileAlreadyOpened;
+                                        source.SkippedReason = string.Format(Properties.Resources.FileAlreadyOpened, filename);
                                         break;
                                 }
                             }
