@@ -82,7 +82,7 @@ namespace ExcelHost
                         button.Image = picture.Image;
                 }
                 if (e.Attribute("getVisible") != null)
-                    button.Visible = (bool)Callback(addin, (string)e.Attribute("getVisible"), control);
+                    button.Visible = !false.Equals(Callback(addin, (string)e.Attribute("getVisible"), control));
                 string action = (string)e.Attribute("onAction");
                 button.Click += delegate { Callback(addin, action, control); };
                 bar.Controls.Add(button);
@@ -91,7 +91,22 @@ namespace ExcelHost
 
         private static object Callback(object addin, string name, IRibbonControl control)
         {
-            return addin.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance).Invoke(addin, new object[] { control });
+            return Guard(() => addin.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance).Invoke(addin, new object[] { control }));
+        }
+
+        /// <summary>Runs an add-in's code as Excel does: an error is shown and the host stays open.</summary>
+        private static object Guard(Func<object> call)
+        {
+            try
+            {
+                return call();
+            }
+            catch (Exception ex)
+            {
+                Exception error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                MessageBox.Show(error.Message, "Add-in error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
+            }
         }
 
         private static Control CommandBarButton(CommandBarControl control)
@@ -99,7 +114,7 @@ namespace ExcelHost
             Button button = new Button { Text = control.Caption, AutoSize = true, Visible = control.Visible };
             CommandBarButton commandButton = control as CommandBarButton;
             if (commandButton != null)
-                button.Click += delegate { commandButton.Execute(); };
+                button.Click += delegate { Guard(() => { commandButton.Execute(); return null; }); };
             CommandBarPopup popup = control as CommandBarPopup;
             if (popup != null)
             {
@@ -107,7 +122,7 @@ namespace ExcelHost
                 foreach (CommandBarControl child in popup.Controls)
                 {
                     CommandBarButton item = child as CommandBarButton;
-                    menu.Items.Add(child.Caption, null, delegate { item.Execute(); });
+                    menu.Items.Add(child.Caption, null, delegate { Guard(() => { item.Execute(); return null; }); });
                 }
                 button.Click += delegate { menu.Show(button, 0, button.Height); };
             }
