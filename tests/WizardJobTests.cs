@@ -104,8 +104,8 @@ namespace FixBrokenLinks.Tests
         {
             Ui.Run(() =>
             {
-                Ui.StartProgram();
-                string dir = Books.Folder("repair"), moved = Books.Folder("moved"), other = Books.Folder("other");
+                Excel.Application app = Ui.StartProgram();
+                string dir = Books.Folder("repair"), moved = Books.Folder("moved"), other = Books.Folder("other"), gone = Books.Folder("gone");
                 string a = Books.Make(Path.Combine(dir, "A.xlsx"));
                 string parent = Books.Make(Path.Combine(dir, "Parent.xlsx"), new[] { a }, new[] { Path.Combine(dir, "B.xlsx") });
                 using (MainWizard w = new MainWizard())
@@ -131,8 +131,12 @@ namespace FixBrokenLinks.Tests
                     w.Call("btnRemoveFolderFromList_Click", null, EventArgs.Empty);
                     Assert.Equal(new[] { moved }, folders.Items.Cast<ListViewItem>().Select(i => i.Text));
 
+                    // A file the search reads that the user has open in Excel stays open.
+                    Excel.Workbook mine = app.Workbooks.Open(renamed, 0, false, Type.Missing, Type.Missing, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                     w.Wizard.Next();
                     Assert.Equal("wizardPage6", w.Page);
+                    Assert.Same(mine, app.Workbooks["Renamed.xlsx"]);
+                    mine.Close(false, Type.Missing, Type.Missing);
                     ListView found = w.Get<ListView>("lvExcelPRERepairFiles");
                     Assert.Equal(new[] { "A.xlsx " + renamed, "B.xlsx " + Path.Combine(moved, "B.xlsx") },
                         found.Items.Cast<ListViewItem>().Select(i => i.Text + " " + Books.Norm(i.SubItems[4].Text)).OrderBy(s => s));
@@ -141,6 +145,18 @@ namespace FixBrokenLinks.Tests
                     Assert.Equal("wizardPage6_1", w.Page);
                     Assert.Equal(new[] { renamed }, Books.LinksOf(parent));
                     Assert.Equal(new[] { "Excel.Sheet.12|" + Path.Combine(moved, "B.xlsx") + "!Sheet1" }, Books.LinksOf(parent, Excel.XlLink.xlOLELinks));
+
+                    // A search folder that is gone is reported, and the search closes its progress.
+                    File.Delete(renamed);
+                    w.Wizard.Next();
+                    w.Begin("rdBtnRepairLinks", parent);
+                    tree.SelectedNode = Books.Node(tree, gone);
+                    w.Call("btnAddFolderToList_Click", null, EventArgs.Empty);
+                    Directory.Delete(gone);
+                    w.Wizard.Next();
+                    Assert.Equal("wizardPage6", w.Page);
+                    Assert.Contains(Ui.Dialogs.Messages, m => m.Contains(gone));
+                    Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "FormProgress");
                 }
             });
         }

@@ -239,8 +239,7 @@ namespace PelriRia.FixBrokenLinksAddin
                                 continue;
                             }
                         }
-                        opened = new string[count];
-                        awbBookNames.CopyTo(opened);
+                        opened = awbBookNames.ToArray();
                     }
                     
                     culture.End();

@@ -482,6 +482,10 @@ namespace PelriRia.FixBrokenLinksAddin
                         exists = false;
                         string sLogStr = oexc2.Message;
                     }
+                    finally
+                    {
+                        client.Dispose();
+                    }
                 }
             }
             catch (System.Exception exc)
@@ -535,7 +539,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 Excel.Workbook workbook = AddinManager.GetOpenedWorkbook(filename);
                 if (workbook == null)
                 {
-                    workbook = AddinManager.AppExcel.Workbooks.Open(filename, 0, ReadOnly, Type.Missing, Type.Missing, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
+                    workbook = AddinManager.AppExcel.Workbooks.Open(filename, 0, ReadOnly, Type.Missing, (object)password ?? Type.Missing, (object)write_res_password ?? Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                 }
                 culture.End();
                 return workbook;

@@ -69,11 +69,13 @@ namespace PelriRia.FixBrokenLinksAddin
 				try
 				{
 					System.Uri uri = new Uri(Pathname);
-					System.Net.WebClient wc = new System.Net.WebClient();
-					wc.UseDefaultCredentials = true;
-					System.IO.Stream stream = wc.OpenRead(uri);
-					stream.Close();
-					return false;
+					using (System.Net.WebClient wc = new System.Net.WebClient())
+					{
+						wc.UseDefaultCredentials = true;
+						System.IO.Stream stream = wc.OpenRead(uri);
+						stream.Close();
+						return false;
+					}
 				}
 				catch (System.Net.WebException ex)
 				{

@@ -376,15 +376,17 @@ namespace PelriRia.FixBrokenLinksAddin
 
                 if(checkBoxClearPatch.Checked)
                 {
+                    Excel.Workbook workbook = null;
                     try
                     {
-                        Excel.Workbook workbook = source.Open(false);
+                        workbook = source.Open(false);
                         ClearWorkbookCustomProperties(workbook);
 
                         CloseWorkbook(ref workbook, true);
                     }
                     catch (Exception ex)
                     {
+                        CloseWorkbook(ref workbook, false);
                         MessageBox.Show(ExceptionInfoToString(ex));
                     }
 
@@ -680,7 +682,7 @@ namespace PelriRia.FixBrokenLinksAddin
                         }
                         catch (Exception Ex)
                         {
-                            throw Ex;
+                            MessageBox.Show(this, Ex.Message, Properties.Resources.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                         fp.Close();
                     }
@@ -1861,6 +1863,8 @@ namespace PelriRia.FixBrokenLinksAddin
                 string passwordToOpen = string.Empty;
                 string passwordToWrite = string.Empty;
 
+                // Open hands back a workbook the user has open already; only one it opens is closed.
+                int openCount = AddinManager.AppExcel.Workbooks.Count;
                 EXCEL.Workbook wb = AddinManager.AppExcel.Workbooks.Open(Pathname,
                     0, true, Type.Missing, passwordToOpen, passwordToWrite, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                 if (wb != null)
@@ -1883,7 +1887,8 @@ namespace PelriRia.FixBrokenLinksAddin
                     }
                 }
 
-                CloseWorkbook(ref wb, false);
+                if (AddinManager.AppExcel.Workbooks.Count > openCount)
+                    CloseWorkbook(ref wb, false);
 
                 uc.End();
             }
@@ -3020,7 +3025,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 {
                     item.EnsureVisible();
                 }
-                lvExcelFiles.EnsureVisible(lvExcelFiles.SelectedItems.Count - 1);
+                lvExcelFiles.EnsureVisible(lvExcelFiles.SelectedIndices[lvExcelFiles.SelectedIndices.Count - 1]);
             }
             WizardPage2_ButtonSetting();
         }

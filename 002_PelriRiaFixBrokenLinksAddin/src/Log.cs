@@ -16,9 +16,9 @@ namespace PelriRia.FixBrokenLinksAddin
             try
             {
                 string path = Environment.GetEnvironmentVariable("TEMP", EnvironmentVariableTarget.User);
-                if (path.Length == 0)
+                if (string.IsNullOrEmpty(path))
                     path = Environment.GetEnvironmentVariable("TMP", EnvironmentVariableTarget.User);
-                if (path.Length == 0)
+                if (string.IsNullOrEmpty(path))
                     path = "FixBrokenLinks.log";
                 else
                     path = String.Format("{0}\\FixBrokenLinks.log", path);

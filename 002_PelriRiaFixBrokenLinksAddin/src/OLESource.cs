@@ -52,7 +52,9 @@ namespace PelriRia.FixBrokenLinksAddin
             get
             {
                 int iPos1 = Pathname.LastIndexOf("|");
-                int iPos2 = Pathname.LastIndexOf("!");
+                int iPos2 = Pathname.IndexOf("!", iPos1 + 1);
+                if (iPos2 < 0)
+                    iPos2 = Pathname.Length;
                 return Pathname.Substring(iPos1 + 1, iPos2 - iPos1 - 1);
             }
         }
@@ -65,11 +67,13 @@ namespace PelriRia.FixBrokenLinksAddin
                 try
                 {
                     System.Uri uri = new Uri(Document);
-                    System.Net.WebClient wc = new System.Net.WebClient();
-                    wc.UseDefaultCredentials = true;
-                    System.IO.Stream stream = wc.OpenRead(uri);
-                    stream.Close();
-                    return false;
+                    using (System.Net.WebClient wc = new System.Net.WebClient())
+                    {
+                        wc.UseDefaultCredentials = true;
+                        System.IO.Stream stream = wc.OpenRead(uri);
+                        stream.Close();
+                        return false;
+                    }
                 }
                 catch (System.Net.WebException ex)
                 {

@@ -129,10 +129,16 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        /// <summary>Opens an Open XML workbook; a missing file or another format throws.</summary>
+        /// <summary>
+        /// Opens an Open XML workbook; a missing file or another format throws. As in Excel with
+        /// alerts off, a workbook that is open already is handed back as it is, unsaved edits and all.
+        /// </summary>
         public Workbook Open(string Filename, object UpdateLinks, object ReadOnly, object Format, object Password, object WriteResPassword, object IgnoreReadOnlyRecommended, object Origin, object Delimiter, object Editable, object Notify, object Converter, object AddToMru)
         {
             string path = Workbook.NormalizePath(Filename);
+            Workbook already = open.Find(w => string.Equals(w.FullName, path, StringComparison.OrdinalIgnoreCase));
+            if (already != null)
+                return already;
             if (!File.Exists(path))
                 throw new COMException("'" + Filename + "' could not be found. Check the spelling of the file name, and verify that the file location is correct.");
             Workbook wb = new Workbook(this, path, File.ReadAllBytes(path), ReadOnly is bool && (bool)ReadOnly);
