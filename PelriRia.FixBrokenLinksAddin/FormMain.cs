@@ -10,7 +10,6 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 
 using Excel = Microsoft.Office.Interop.Excel;
-using EXCEL = Microsoft.Office.Interop.Excel;
 using Office = Microsoft.Office.Core;
 
 using PelriRia.Controls;
@@ -1596,7 +1595,7 @@ namespace PelriRia.FixBrokenLinksAddin
         {
             bool bretval = false;
             UsingCulture uc = new UsingCulture();
-            EXCEL.Workbook workbook = null;
+            Excel.Workbook workbook = null;
 
             try
             {
@@ -1685,7 +1684,7 @@ namespace PelriRia.FixBrokenLinksAddin
         private void ChangeExcelLinkSource(string WorkbookPathname, string OldLinkSource, string NewLinkSource, string LinkID)
         {
             UsingCulture uc = new UsingCulture();
-            EXCEL.Workbook workbook = null;
+            Excel.Workbook workbook = null;
 
             try
             {
@@ -1865,7 +1864,7 @@ namespace PelriRia.FixBrokenLinksAddin
 
                 // Open hands back a workbook the user has open already; only one it opens is closed.
                 int openCount = AddinManager.AppExcel.Workbooks.Count;
-                EXCEL.Workbook wb = AddinManager.AppExcel.Workbooks.Open(Pathname,
+                Excel.Workbook wb = AddinManager.AppExcel.Workbooks.Open(Pathname,
                     0, true, Type.Missing, passwordToOpen, passwordToWrite, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                 if (wb != null)
                 {
@@ -1915,7 +1914,7 @@ namespace PelriRia.FixBrokenLinksAddin
             {
                 uc.Start();
 
-                EXCEL.Workbook wb = parent.Open(true);
+                Excel.Workbook wb = parent.Open(true);
                 if (wb != null)
                 {
                     PelriRia.Tools.ExcelInvoke.Workbook iwb = new PelriRia.Tools.ExcelInvoke.Workbook(wb);
@@ -2361,7 +2360,7 @@ namespace PelriRia.FixBrokenLinksAddin
             AddinManager.AppExcel.ScreenUpdating = false;
             uc.End();
 
-            EXCEL.Workbook wb = null;
+            Excel.Workbook wb = null;
 
             try
             {
@@ -2389,7 +2388,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 sheet.get_Range("A5:F5", "A5:F5").Merge(true);
                 sheet.get_Range("A5:F5", "A5:F5").set_Value(Type.Missing, dateTime);
 
-                wb.SaveAs(Filename, fileFormat, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                wb.SaveAs(Filename, fileFormat, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
 
                 // Each root takes a header row, then one row per non-skipped link or a "no links"
                 // row, then a blank row. Example: a root at row 7 with two links uses rows 7 to 9,
@@ -2581,7 +2580,7 @@ namespace PelriRia.FixBrokenLinksAddin
         /// content yields an empty string, so callers fall through to SetLinkIDWorkbook, which
         /// converts it. Never throws; failures also yield empty.
         /// </summary>
-        private string GetLinkIDWorkbook(EXCEL.Workbook wb)
+        private string GetLinkIDWorkbook(Excel.Workbook wb)
         {
             UsingCulture uc = new UsingCulture();
             string retval = string.Empty;
@@ -2627,7 +2626,7 @@ namespace PelriRia.FixBrokenLinksAddin
         /// property's LinkSource with LinkToContent true, and that is the only form the readers
         /// accept. Returns an empty string on any failure; callers treat empty as "not stamped".
         /// </summary>
-        private string SetLinkIDWorkbook(EXCEL.Workbook wb)
+        private string SetLinkIDWorkbook(Excel.Workbook wb)
         {
             UsingCulture uc = new UsingCulture();
             string retval = string.Empty;
@@ -2699,7 +2698,7 @@ namespace PelriRia.FixBrokenLinksAddin
         /// already points at the same path, ignoring case. Also returns false after showing an
         /// error. True means a property was added and the workbook saved.
         /// </summary>
-        private bool AddLinkIdToWorkbook(EXCEL.Workbook wb, string LinkSource, string LinkID)
+        private bool AddLinkIdToWorkbook(Excel.Workbook wb, string LinkSource, string LinkID)
         {
             UsingCulture uc = new UsingCulture();
             string linkIDPrefix = "BLFSRCID";
@@ -2798,10 +2797,10 @@ namespace PelriRia.FixBrokenLinksAddin
         /// refreshes links or adds to the recent list. When the workbook is already open, ReadOnly
         /// and passwords have no effect. Returns null after showing the error.
         /// </summary>
-        private EXCEL.Workbook OpenWorkbook(string Filename, object UpdateLinks, object ReadOnly, object Format, object Password, object WriteResPassword, object IgnoreReadOnlyRecommended, object Origin, object Delimiter, object Editable, object Notify, object Converter, object AddToMru)
+        private Excel.Workbook OpenWorkbook(string Filename, object UpdateLinks, object ReadOnly, object Format, object Password, object WriteResPassword, object IgnoreReadOnlyRecommended, object Origin, object Delimiter, object Editable, object Notify, object Converter, object AddToMru)
         {
             UsingCulture uc = new UsingCulture();
-            EXCEL.Workbook retval = null;
+            Excel.Workbook retval = null;
             try
             {
                 uc.Start();
@@ -2871,7 +2870,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 FileInfo fi = new FileInfo(Filename);
                 if (fi.Exists)
                 {
-                    EXCEL.Workbook wb = AddinManager.AppExcel.Workbooks.Open(Filename, 0, true, Type.Missing, string.Empty, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
+                    Excel.Workbook wb = AddinManager.AppExcel.Workbooks.Open(Filename, 0, true, Type.Missing, string.Empty, Type.Missing, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                     CloseWorkbook(ref wb, false);
                 }
                 uc.End();
@@ -2911,7 +2910,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 try
                 {
                     uc.Start();
-                    EXCEL.Workbook cWB = AddinManager.AppExcel.Workbooks.Open(Filename, 0, false, Type.Missing, passwordToOpen, strPassword, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
+                    Excel.Workbook cWB = AddinManager.AppExcel.Workbooks.Open(Filename, 0, false, Type.Missing, passwordToOpen, strPassword, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                     cWB.Close(false, Type.Missing, Type.Missing);
                     bRetval = false;
                     uc.End();
@@ -2941,7 +2940,7 @@ namespace PelriRia.FixBrokenLinksAddin
                     WorkbookPasswords wbPasswords = (WorkbookPasswords)htPasswords[Filename];
                     PasswordToOpen = wbPasswords.PasswordToOpen;
                 }
-                EXCEL.Workbook cWB = AddinManager.AppExcel.Workbooks.Open(Filename, 0, false, Type.Missing, PasswordToOpen, PasswordToWrite, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
+                Excel.Workbook cWB = AddinManager.AppExcel.Workbooks.Open(Filename, 0, false, Type.Missing, PasswordToOpen, PasswordToWrite, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                 cWB.Close(false, Type.Missing, Type.Missing);
 
                 uc.End();
@@ -2980,7 +2979,7 @@ namespace PelriRia.FixBrokenLinksAddin
             try
             {
                 uc.Start();
-                EXCEL.Workbook cWB = AddinManager.AppExcel.Workbooks.Open(Filename, 0, true, Type.Missing, Password, string.Empty, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
+                Excel.Workbook cWB = AddinManager.AppExcel.Workbooks.Open(Filename, 0, true, Type.Missing, Password, string.Empty, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                 cWB.Close(false, Type.Missing, Type.Missing);
                 uc.End();
             }
@@ -2995,10 +2994,10 @@ namespace PelriRia.FixBrokenLinksAddin
             return true;
         }
 
-        private EXCEL.Workbook NewWorkbook()
+        private Excel.Workbook NewWorkbook()
         {
             UsingCulture uc = new UsingCulture();
-            EXCEL.Workbook retval = null;
+            Excel.Workbook retval = null;
 
             try
             {
@@ -3334,7 +3333,7 @@ namespace PelriRia.FixBrokenLinksAddin
         /// OLE links, ignoring case. LinkSources gives no array when there are no links of a kind.
         /// Any error answers false.
         /// </summary>
-        private bool IsWorkbookHasLinkSource(EXCEL.Workbook wb, string LinkSource)
+        private bool IsWorkbookHasLinkSource(Excel.Workbook wb, string LinkSource)
         {
             bool found = false;
             try
@@ -3464,7 +3463,7 @@ namespace PelriRia.FixBrokenLinksAddin
 
                     {
                         iLinksCount++;
-                        EXCEL.Workbook theWorkbook = null;
+                        Excel.Workbook theWorkbook = null;
                         bool OpenedByMe = false;
                         try
                         {
@@ -3736,7 +3735,7 @@ namespace PelriRia.FixBrokenLinksAddin
         /// Save errors are swallowed so the close still runs, and Close(false) never prompts. wb is
         /// set to null only after a successful close, so callers can tell whether it is still open.
         /// </summary>
-        private void CloseWorkbook(ref EXCEL.Workbook wb, bool save)
+        private void CloseWorkbook(ref Excel.Workbook wb, bool save)
         {
             if (wb != null)
             {
