@@ -585,108 +585,102 @@ namespace PelriRia.FixBrokenLinksAddin
                 }
             }
 
+            try
             {
+                IDictionaryEnumerator enumerator = htExcelFiles.GetEnumerator();
+                while (enumerator.MoveNext())
                 {
+                    fp.Increment(1);
+
+                    CLinkSource source = (CLinkSource)enumerator.Value;
+                    if (source.Skipped || !source.Root)
+                        continue;
+
+                    // Each root's own folder joins the search set, so a linked file
+                    // sitting next to its parent is found without the user listing
+                    // that folder.
+                    string path = source.Pathname;
+                    if (!htFolders.ContainsKey(path))
                     {
-                        try
+                        htFolders.Add(path, path);
+                    }
+
+                    foreach (CLinkSource es in source.ExcelSources)
+                    {
+                        // Existing links need nothing. Links repaired by hand on the
+                        // next page keep the user's choice if this pass runs again.
+                        if (es.Skipped || es.Exist || es.Repaired)
+                            continue;
+
+                        bool bExist = false;
+                        string strNewFullFilenameFromParent = string.Empty;
+                        // The entry's path is taken only when the table maps the link
+                        // string to a different entry and that entry exists. Otherwise
+                        // the folders are searched.
+                        if (htExcelFiles.ContainsKey(es.LinkSource))
                         {
-                            IDictionaryEnumerator enumerator = htExcelFiles.GetEnumerator();
-                            while (enumerator.MoveNext())
+                            CLinkSource parent = (CLinkSource)htExcelFiles[es.LinkSource];
+                            if (parent != es)
                             {
-                                fp.Increment(1);
-
-                                CLinkSource source = (CLinkSource)enumerator.Value;
-                                if (source.Skipped || !source.Root)
-                                    continue;
-
-                                // Each root's own folder joins the search set, so a linked file
-                                // sitting next to its parent is found without the user listing
-                                // that folder.
-                                string path = source.Pathname;
-                                if (!htFolders.ContainsKey(path))
-                                {
-                                    htFolders.Add(path, path);
-                                }
-
-                                foreach (CLinkSource es in source.ExcelSources)
-                                {
-                                    // Existing links need nothing. Links repaired by hand on the
-                                    // next page keep the user's choice if this pass runs again.
-                                    if (es.Skipped || es.Exist || es.Repaired)
-                                        continue;
-
-                                    bool bExist = false;
-                                    string strNewFullFilenameFromParent = string.Empty;
-                                    // The entry's path is taken only when the table maps the link
-                                    // string to a different entry and that entry exists. Otherwise
-                                    // the folders are searched.
-                                    if (htExcelFiles.ContainsKey(es.LinkSource))
-                                    {
-                                        CLinkSource parent = (CLinkSource)htExcelFiles[es.LinkSource];
-                                        if (parent != es)
-                                        {
-                                            strNewFullFilenameFromParent = parent.LinkSource;
-                                            bExist = parent.Exist;
-                                        }
-                                    }
-
-                                    if (!bExist)
-                                    {
-                                        // The ID the root recorded for this link lets
-                                        // FindLinkSource match a renamed file by its stamp before
-                                        // falling back to the file name.
-                                        es.LinkID = GetLinkIDFromParentSourcesList(source, es);
-                                        strNewFullFilenameFromParent = FindLinkSource(es, htFolders);
-                                    }
-
-                                    // An empty result means not found, and the link stays broken
-                                    // and unrepaired.
-                                    if (strNewFullFilenameFromParent.Length != 0)
-                                    {
-                                        es.Repaired = true;
-                                        es.NewFullFilename = strNewFullFilenameFromParent;
-                                    }
-                                }
-
-                                foreach (CLinkSource es in source.OLESources)
-                                {
-                                    if (es.Skipped || es.Exist || es.Repaired)
-                                        continue;
-
-                                    bool bExist = false;
-                                    string strNewFullFilenameFromParent = string.Empty;
-                                    if (htExcelFiles.ContainsKey(es.LinkSource))
-                                    {
-                                        CLinkSource parent = (CLinkSource)htExcelFiles[es.LinkSource];
-                                        if (parent != es)
-                                        {
-                                            strNewFullFilenameFromParent = parent.LinkSource;
-                                            bExist = parent.Exist;
-                                        }
-                                    }
-
-                                    if (!bExist)
-                                    {
-                                        es.LinkID = GetLinkIDFromParentSourcesList(source, es);
-                                        strNewFullFilenameFromParent = FindLinkSource(es, htFolders);
-                                    }
-
-                                    if (strNewFullFilenameFromParent.Length != 0)
-                                    {
-                                        es.Repaired = true;
-                                        es.NewFullFilename = strNewFullFilenameFromParent;
-                                    }
-                                }
+                                strNewFullFilenameFromParent = parent.LinkSource;
+                                bExist = parent.Exist;
                             }
                         }
-                        catch (Exception Ex)
+
+                        if (!bExist)
                         {
-                            MessageBox.Show(this, Ex.Message, Properties.Resources.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            // The ID the root recorded for this link lets
+                            // FindLinkSource match a renamed file by its stamp before
+                            // falling back to the file name.
+                            es.LinkID = GetLinkIDFromParentSourcesList(source, es);
+                            strNewFullFilenameFromParent = FindLinkSource(es, htFolders);
                         }
-                        fp.Close();
+
+                        // An empty result means not found, and the link stays broken
+                        // and unrepaired.
+                        if (strNewFullFilenameFromParent.Length != 0)
+                        {
+                            es.Repaired = true;
+                            es.NewFullFilename = strNewFullFilenameFromParent;
+                        }
+                    }
+
+                    foreach (CLinkSource es in source.OLESources)
+                    {
+                        if (es.Skipped || es.Exist || es.Repaired)
+                            continue;
+
+                        bool bExist = false;
+                        string strNewFullFilenameFromParent = string.Empty;
+                        if (htExcelFiles.ContainsKey(es.LinkSource))
+                        {
+                            CLinkSource parent = (CLinkSource)htExcelFiles[es.LinkSource];
+                            if (parent != es)
+                            {
+                                strNewFullFilenameFromParent = parent.LinkSource;
+                                bExist = parent.Exist;
+                            }
+                        }
+
+                        if (!bExist)
+                        {
+                            es.LinkID = GetLinkIDFromParentSourcesList(source, es);
+                            strNewFullFilenameFromParent = FindLinkSource(es, htFolders);
+                        }
+
+                        if (strNewFullFilenameFromParent.Length != 0)
+                        {
+                            es.Repaired = true;
+                            es.NewFullFilename = strNewFullFilenameFromParent;
+                        }
                     }
                 }
             }
+            catch (Exception Ex)
+            {
+                MessageBox.Show(this, Ex.Message, Properties.Resources.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            fp.Close();
         }
 
         private void wizardPage6_ShowFromNext(object sender, EventArgs e)
@@ -908,8 +902,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 }
             }
 
-            string strDestinationFolder = string.Empty;
-            strDestinationFolder = pathname;
+            string strDestinationFolder = pathname;
 
             if (strDestinationFolder.StartsWith("http:"))
             {     
@@ -1611,9 +1604,6 @@ namespace PelriRia.FixBrokenLinksAddin
                     link = source.NewFullFilename;
                 }
 
-                string passwordToOpen = string.Empty;
-                string passwordToWrite = string.Empty;
-
                 workbook = parent.Open(false);
                 if (workbook != null)
                 {
@@ -1694,7 +1684,7 @@ namespace PelriRia.FixBrokenLinksAddin
                 string passwordToWrite = string.Empty;
 
                 workbook = OpenWorkbook(WorkbookPathname,
-                    0, (object)false, Type.Missing, passwordToOpen, passwordToWrite, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
+                    0, false, Type.Missing, passwordToOpen, passwordToWrite, true, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, false);
                 if (workbook != null)
                 {
                     workbook.ChangeLink(OldLinkSource, NewLinkSource, Excel.XlLinkType.xlLinkTypeExcelLinks);
