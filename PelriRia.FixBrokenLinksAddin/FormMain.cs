@@ -3055,7 +3055,7 @@ namespace PelriRia.FixBrokenLinksAddin
             enCopyOption2 = CopyOption2.PromptUser;
         }
 
-        private void lvExcelRepairFiles_SelectedIndexChanged(object sender, EventArgs e)
+        private void lvExcelPRERepairFiles_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (lvExcelPRERepairFiles.SelectedItems.Count != 0)
             {
@@ -4571,7 +4571,7 @@ namespace PelriRia.FixBrokenLinksAddin
             this.lvExcelPRERepairFiles.SmallImageList = this.imageListLinksReport;
             this.lvExcelPRERepairFiles.UseCompatibleStateImageBehavior = false;
             this.lvExcelPRERepairFiles.View = View.Details;
-            this.lvExcelPRERepairFiles.SelectedIndexChanged += new EventHandler(this.lvExcelRepairFiles_SelectedIndexChanged);
+            this.lvExcelPRERepairFiles.SelectedIndexChanged += new EventHandler(this.lvExcelPRERepairFiles_SelectedIndexChanged);
             // 
             // columnHeader2, 3, 4, 17, 5
             // 
